@@ -124,9 +124,9 @@ namespace Subassembly
                 //Create the object of proxy.
                 _subassemblyProxy = Activator.CreateInstance(type);
             }
-            catch (Exception)
+            catch (Exception e)
             {
-
+                throw new ApplicationException("Failed to load the proxy from " + dllFile + "!", e);
             }
         }//end of InitializeMethods.
 

@@ -60,13 +60,19 @@ namespace Subassembly.Tests
         }
 
         [Fact]
-        public void TemplateThatDoesNotCompileIsReported()
+        public void TemplateThatFailsIsReported()
         {
             File.WriteAllText(Path.Combine(_folder, Template), "not C#");
             Process host = Run("Draw");
 
             Assert.Equal(1, host.ExitCode);
             Assert.Contains("Failed to compile assembly from source!", host.StandardError.ReadToEnd());
+
+            File.WriteAllText(Path.Combine(_folder, Template), "namespace Autodesk.SubassemblyComposer.CivilRuntime { public class Other { } }");
+            host = Run("Draw");
+
+            Assert.Equal(1, host.ExitCode);
+            Assert.Contains("Could not load type", host.StandardError.ReadToEnd());
         }
 
         [Fact]
