@@ -83,11 +83,7 @@ namespace Subassembly
                 strCodes = strCodes.Replace("%Version_Proxy%", "13.0.1361.0");
 
 
-                string strReferencedAssemblyWinFormsDLLPath = "System.Windows.Forms.dll";
-                string strReferencedAssemblyCSharpDLLPath = "Microsoft.CSharp.dll";
-                string strReferencedAssemblySystemDLLPath = "System.dll";
-
-                string[] assembliesReferenced = { strReferencedAssemblyWinFormsDLLPath, strReferencedAssemblyCSharpDLLPath, strReferencedAssemblySystemDLLPath };                
+                string[] assembliesReferenced = { "System.Windows.Forms.dll", "Microsoft.CSharp.dll", "System.dll" };
 
                 //Before start compling, deleting old file firstly.
                 if (System.IO.File.Exists(strProxyDLLPath))
